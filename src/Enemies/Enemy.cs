@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Pathfinding;
-using UI.Minimap;
 using UnityEngine;
 
 namespace Enemies

@@ -1,4 +1,3 @@
-using Islands;
 using UnityEngine;
 using UnityEngine.Serialization;
 

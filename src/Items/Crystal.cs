@@ -1,6 +1,4 @@
-using Controls;
 using Inventory;
-using Lobby;
 using Player;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using System;
 using Inventory;
 using JetBrains.Annotations;
 using UnityEngine;
