@@ -15,6 +15,7 @@ public static class Program
     public static void Main()
     {
         Engine.LogOutput = line => Console.WriteLine("  log: " + line);
+        UnityEngine.Random.InitState(1);
         Scenes.Register();
         Engine.LoadFirst("MainMenu");
         Engine.RunFrames(2);

@@ -125,12 +125,12 @@ public static class Scenes
         Skeleton = Make("Skeleton");
         Skeleton.layer = Enemies;
         Skeleton.AddComponent<Health.Health>().Set("bloodPrefab", Blood).Set("maxHealth", 50f).Set("currentHealth", 50f);
-        Skeleton.AddComponent<Enemy>().Set("damage", 25f).Set("attackDelay", 1f)
+        Skeleton.AddComponent<Enemy>().Set("damage", 10f).Set("attackDelay", 1f)
             .Set("hitSounds", new List<AudioClip> { _bone }).Set("footstepSounds", new[] { _footstep });
         Skeleton.GetComponent<CapsuleCollider2D>().size = new Vector2(0.6f, 1f);
         Skeleton.GetComponent<Rigidbody2D>().drag = 5;
         var ai = Skeleton.GetComponent<AIPath>();
-        ai.maxSpeed = 1;
+        ai.maxSpeed = 2;
         ai.endReachedDistance = 0.6f;
         var reach = Skeleton.AddComponent<CircleCollider2D>();
         reach.isTrigger = true;

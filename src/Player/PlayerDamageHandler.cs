@@ -28,22 +28,23 @@ namespace Player
         private void Awake()
         {
             _health = GetComponent<Health.Health>();
-            _health.OnDamage += _ => OnDamage();
+            _health.OnDamage += OnDamage;
         }
 
         /// <summary>
         /// Every hit spawns a random blood effect and shakes the camera; an empty bloodEffect list
         /// makes indexing throw.
         /// </summary>
-        private void OnDamage()
+        private void OnDamage(float damage)
         {
             var randomIndex = Random.Range(0, bloodEffect.Count);
             Instantiate(bloodEffect[randomIndex], transform.position, Quaternion.identity);
 
             PlayerCam.Instance.ShakeCamera(shakeIntensity, shakeTime, stopAbrupt);
 
-            // At zero or below the game-over screen is shown and the player object is removed.
-            if (_health.currentHealth > 0) return; 
+            // OnDamage fires before the health drops, so the hit that takes it to zero or below
+            // shows the game-over screen and removes the player object.
+            if (_health.currentHealth - damage > 0) return; 
             
             GameOverScreen.SetActive(true);
             Destroy(gameObject);
