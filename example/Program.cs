@@ -90,10 +90,10 @@ public static class Program
 
     private static bool Is(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 
-    /// <summary>A button on screen by its name or label.</summary>
+    /// <summary>A button on screen by its name, or by its label or the label's start.</summary>
     private static Button FindButton(string label) =>
         Engine.All<Button>().FirstOrDefault(b => Is(b.name, label) ||
-                                                 Is(b.GetComponentInChildren<TextMeshProUGUI>()?.text, label));
+            b.GetComponentInChildren<TextMeshProUGUI>()?.text.StartsWith(label, StringComparison.OrdinalIgnoreCase) == true);
 
     private static string At(Component c) =>
         string.Create(CultureInfo.InvariantCulture, $"({c.transform.position.x:0.0}, {c.transform.position.y:0.0})");

@@ -67,8 +67,8 @@ public static class Scenes
         Xp = Item("XP", null);
         Xp.isInstantUse = true;
         Xp.instantType = InstantType.Exp;
-        Xp.minDropCount = 40;
-        Xp.maxDropCount = 60;
+        Xp.minDropCount = 80;
+        Xp.maxDropCount = 120;
         Potion = Item("Potion", null);
         Potion.isInstantUse = true;
         Potion.instantType = InstantType.Health;
@@ -128,7 +128,7 @@ public static class Scenes
         Skeleton.AddComponent<Enemy>().Set("damage", 10f).Set("attackDelay", 1f)
             .Set("hitSounds", new List<AudioClip> { _bone }).Set("footstepSounds", new[] { _footstep });
         Skeleton.GetComponent<CapsuleCollider2D>().size = new Vector2(0.6f, 1f);
-        Skeleton.GetComponent<Rigidbody2D>().drag = 5;
+        Skeleton.GetComponent<Rigidbody2D>().drag = 10;
         var ai = Skeleton.GetComponent<AIPath>();
         ai.maxSpeed = 2;
         ai.endReachedDistance = 0.6f;
