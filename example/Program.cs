@@ -139,9 +139,9 @@ public static class Program
         List("torches placed", Engine.All<TorchLightEffect>().Where(t => t.name.StartsWith("Torch(")).Select(At));
         List("level-up buttons", Engine.All<Button>().Where(b => b.name.StartsWith("LevelUpButton"))
             .Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text));
-        if (GameObject.Find("EscMenu") != null)
+        if (GameObject.Find("EscMenu") is { } overlay)
             Console.WriteLine("  pause overlay shows: sliders " + string.Join(", ",
-                Engine.All<Slider>().Select(s => $"{s.name} {s.value:0}")) + " | Quit");
+                overlay.GetComponentsInChildren<Slider>().Select(s => $"{s.name} {s.value:0}")) + " | Quit");
         if (GameObject.Find("GameOverScreen") != null) Console.WriteLine("  GAME OVER: press any key");
     }
 }
