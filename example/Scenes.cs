@@ -225,7 +225,7 @@ public static class Scenes
         var buttons = Make("LevelUpButtons", levelUp);
         buttons.SetActive(false);
         levelUp.AddComponent<PlayerLevelUpUI>().Set("buttonPrefab", _button).Set("buttonContainer", buttons)
-            .Set("dropableItems", new List<ItemDetails> { Torch, Axe, Sword })
+            .Set("dropableItems", new List<ItemDetails> { Torch, Sword, Axe })
             .Set("stats", new List<StatsChangeItem>
             {
                 Choice("Damage", "DamageMultiplier", 0.1f, 0.5f), Choice("Axes", "AxeCount", 1, 2),
