@@ -11,8 +11,7 @@ namespace UnityEngine.InputSystem
     public enum InputActionType
     {
         Value,
-        Button,
-        PassThrough
+        Button
     }
 
     public class InputAction
@@ -62,7 +61,7 @@ namespace UnityEngine.InputSystem
         private Vector2 Current() =>
             _bindings.Select(binding => binding()).OrderByDescending(v => v.sqrMagnitude).FirstOrDefault();
 
-        /// <summary>A button is performed when pressed; a value whenever it changes to a non-zero value.</summary>
+        /// <summary>A button is performed when pressed, a value whenever it changes to a non-zero value.</summary>
         internal void Update()
         {
             if (!enabled) return;
@@ -72,7 +71,6 @@ namespace UnityEngine.InputSystem
             var fire = type switch
             {
                 InputActionType.Button => value.magnitude >= 0.5f && last.magnitude < 0.5f,
-                InputActionType.PassThrough => !value.Equals(last),
                 _ => !value.Equals(last) && value != Vector2.zero
             };
             if (fire) Engine.Raise(performed, new CallbackContext(this));

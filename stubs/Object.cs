@@ -39,8 +39,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => base.GetHashCode();
 
-        public override string ToString() => name;
-
         /// <summary>Destroys at the end of the frame; null does nothing.</summary>
         public static void Destroy(Object obj) => Engine.Destroy(obj);
 
@@ -74,8 +72,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform) components[0];
-
-        public GameObject gameObject => this;
 
         public bool activeSelf => activeSelfValue;
 
@@ -125,8 +121,6 @@ namespace UnityEngine
         internal bool awoken, started, enabledCalled;
 
         public Transform transform => gameObject.transform;
-
-        public string tag => gameObject.tag;
 
         public bool CompareTag(string value) => gameObject.CompareTag(value);
 
@@ -193,12 +187,6 @@ namespace UnityEngine
         {
             get => _parent == null ? m_LocalPosition : _parent.position + m_LocalPosition;
             set => m_LocalPosition = _parent == null ? value : value - _parent.position;
-        }
-
-        public Quaternion rotation
-        {
-            get => _parent == null ? m_LocalRotation : _parent.rotation * m_LocalRotation;
-            set => m_LocalRotation = value;
         }
 
         public Transform parent

@@ -164,11 +164,7 @@ namespace UnityEngine
 
         public void SetFloat(int id, float value) => _floats[id] = value;
 
-        public float GetFloat(int id) => _floats.TryGetValue(id, out var value) ? value : 0;
-
         public void SetTrigger(int id) => _triggers.Add(id);
-
-        public bool IsTriggerSet(int id) => _triggers.Contains(id);
 
         public void Play(string stateName)
         {
