@@ -32,41 +32,42 @@ public class InputActions
         Inventory = new InventoryActions(inventory);
     }
 
-    public class PlayerActions
+    /// <summary>One map's actions, switched on and off together.</summary>
+    public class ActionMap
     {
-        private readonly InputActionMap _map;
+        protected readonly InputActionMap Map;
 
-        public PlayerActions(InputActionMap map)
+        public ActionMap(InputActionMap map)
         {
-            _map = map;
+            Map = map;
         }
 
-        public InputAction Movement => _map["Movement"];
-        public InputAction UseItem => _map["UseItem"];
-        public InputAction SecondaryUse => _map["SecondaryUse"];
-        public InputAction Esc => _map["Esc"];
-        public InputAction AnyKey => _map["AnyKey"];
-
-        public InputActionMap Get() => _map;
-        public void Enable() => _map.Enable();
-        public void Disable() => _map.Disable();
+        public InputActionMap Get() => Map;
+        public void Enable() => Map.Enable();
+        public void Disable() => Map.Disable();
     }
 
-    public class InventoryActions
+    public class PlayerActions : ActionMap
     {
-        private readonly InputActionMap _map;
-
-        public InventoryActions(InputActionMap map)
+        public PlayerActions(InputActionMap map) : base(map)
         {
-            _map = map;
         }
 
-        public InputAction NextItem => _map["NextItem"];
-        public InputAction PrevItem => _map["PrevItem"];
-        public InputAction ItemSelection => _map["ItemSelection"];
+        public InputAction Movement => Map["Movement"];
+        public InputAction UseItem => Map["UseItem"];
+        public InputAction SecondaryUse => Map["SecondaryUse"];
+        public InputAction Esc => Map["Esc"];
+        public InputAction AnyKey => Map["AnyKey"];
+    }
 
-        public InputActionMap Get() => _map;
-        public void Enable() => _map.Enable();
-        public void Disable() => _map.Disable();
+    public class InventoryActions : ActionMap
+    {
+        public InventoryActions(InputActionMap map) : base(map)
+        {
+        }
+
+        public InputAction NextItem => Map["NextItem"];
+        public InputAction PrevItem => Map["PrevItem"];
+        public InputAction ItemSelection => Map["ItemSelection"];
     }
 }

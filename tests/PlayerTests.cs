@@ -187,13 +187,19 @@ public class PlayerTests : GameTest
         Assert.Equal(5, Engine.All<Button>().Count);
     }
 
+    /// <summary>The player at half health, placed in the heal zone.</summary>
+    private static Health.Health HurtInHealZone()
+    {
+        var health = Play().GetComponent<Health.Health>();
+        health.TakeDamage(50);
+        health.transform.position = new Vector3(-4, -3);
+        return health;
+    }
+
     [Fact]
     public void HealZoneHealsEveryIntervalWhileInside()
     {
-        var player = Play();
-        var health = player.GetComponent<Health.Health>();
-        health.TakeDamage(50);
-        player.transform.position = new Vector3(-4, -3);
+        var health = HurtInHealZone();
         Input("wait 2");
         Assert.Equal(55, health.currentHealth);
         Input("wait 45");
@@ -208,10 +214,7 @@ public class PlayerTests : GameTest
     [Fact]
     public void HealZoneTracksOnlyThePlayer()
     {
-        var player = Play();
-        var health = player.GetComponent<Health.Health>();
-        health.TakeDamage(50);
-        player.transform.position = new Vector3(-4, -3);
+        var health = HurtInHealZone();
         var torch = Engine.All<GroundItem>().Last().transform; // enters the zone, not the player's reach
         torch.position = new Vector3(-5.2f, -3);
         Input("wait 2");
