@@ -33,8 +33,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => o != null;
-
         public override bool Equals(object other) => other is Object o ? this == o : other is null && destroyed;
 
         public override int GetHashCode() => base.GetHashCode();
@@ -189,11 +187,7 @@ namespace UnityEngine
             set => m_LocalPosition = _parent == null ? value : value - _parent.position;
         }
 
-        public Transform parent
-        {
-            get => _parent;
-            set => SetParent(value);
-        }
+        public Transform parent => _parent;
 
         public int childCount => children.Count;
 

@@ -16,7 +16,7 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1;
 
-        public static float fixedDeltaTime { get; set; } = Engine.FixedStep;
+        public static float fixedDeltaTime => Engine.FixedStep;
     }
 
     public static class Debug
@@ -119,7 +119,6 @@ namespace UnityEngine
     public class SpriteRenderer : Component
     {
         public Sprite sprite;
-        public Color color = Color.white;
         public bool flipX, flipY;
         public int sortingOrder;
         public Material sharedMaterial;
@@ -147,13 +146,10 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public float normalizedTime;
-        public string name;
     }
 
     public class Animator : Behaviour
     {
-        private static readonly Dictionary<string, int> hashes = new();
-
         public RuntimeAnimatorController runtimeAnimatorController;
         private readonly Dictionary<int, float> _floats = new();
         private readonly HashSet<int> _triggers = new();
@@ -176,7 +172,7 @@ namespace UnityEngine
         {
             var length = runtimeAnimatorController?.states.FirstOrDefault(s => s.name == _state).length ?? 0;
             return new AnimatorStateInfo
-                { name = _state, normalizedTime = length > 0 ? _stateTime / length : 0 };
+                { normalizedTime = length > 0 ? _stateTime / length : 0 };
         }
 
         /// <summary>Activation starts the default state again.</summary>
