@@ -123,6 +123,7 @@ public class PlayerTests : GameTest
         Drop(Scenes.Torch, player);
         Assert.Equal("5", Count(4));
         Drop(Scenes.Club, player);
+        Assert.Contains(Engine.All<GroundItem>(), g => g.itemDetails == Scenes.Club);
         health.TakeDamage(50);
         Scenes.Xp.minDropCount = Scenes.Xp.maxDropCount = 30;
         Drop(Scenes.Xp, player);
@@ -132,21 +133,36 @@ public class PlayerTests : GameTest
         Assert.Equal(70, health.currentHealth);
     }
 
-    [Fact]
-    public void FullBarTakesNothing()
+    private static void DropNew(GameObject player, params string[] names)
     {
-        var player = Play();
-        foreach (var name in new[] { "A", "B", "C", "D", "E" })
+        foreach (var name in names)
         {
             var item = ScriptableObject.CreateInstance<ItemDetails>();
             item.name = name;
             item.sprite = new Sprite { name = name };
             Drop(item, player);
         }
+    }
 
+    [Fact]
+    public void FullBarTakesNothing()
+    {
+        var player = Play();
+        DropNew(player, "A", "B", "C", "D", "E");
         Drop(Scenes.Torch, player);
         Assert.Equal("Club Wand Crystal Sword A B C D E", Icons());
         Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void BarFullWithAStackTakesNoNewItemAndLeavesItOnTheGround()
+    {
+        var player = Play();
+        Drop(Scenes.Torch, player);
+        DropNew(player, "A", "B", "C", "D", "E");
+        Assert.Equal("Club Wand Crystal Sword Torch A B C D", Icons());
+        Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception"));
+        Assert.Contains(Engine.All<GroundItem>(), g => g.itemDetails.name == "E");
     }
 
     [Fact]

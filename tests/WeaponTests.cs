@@ -153,7 +153,7 @@ public class WeaponTests : GameTest
         Play();
         Input("d 45");
         Input("6");
-        for (var i = 0; i < 3; i++)
+        for (var i = 0; i < 2; i++)
             Input("lmb");
         Assert.Equal("", SlotText(5));
         Assert.True(PlayerInventory.Instance.HasItemSelected());
@@ -161,7 +161,7 @@ public class WeaponTests : GameTest
         Assert.False(PlayerInventory.Instance.HasItemSelected());
         Assert.False(GameObject.Find("Items").transform.GetChild(5).GetChild(0).GetComponent<Image>().enabled);
         Input("lmb");
-        Assert.Equal(4, Named("Torch(Clone)").Length);
+        Assert.Equal(3, Named("Torch(Clone)").Length);
         Assert.Equal("Nothing to use!", Engine.Log.Last());
     }
 

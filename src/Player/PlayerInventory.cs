@@ -101,12 +101,12 @@ namespace Player
 
         private void OnEnable()
         {
-            _inputActions.Inventory.Enable();
+            _inputActions?.Inventory.Enable();
         }
 
         private void OnDisable()
         {
-            _inputActions.Inventory.Disable();
+            _inputActions?.Inventory.Disable();
         }
 
         // Set initial inventory slots
@@ -171,8 +171,8 @@ namespace Player
             var itemIndex = items.FindIndex((i) => i != null && i.name == itemName);
             if (itemIndex == -1) return;
             var item = items[itemIndex];
-            // Stackables lose one per call; a stack at count 0 gets cleared on the next call.
-            if (item.isStackable && item.count > 0)
+            // Stackables lose one per call; the last of a stack clears the slot.
+            if (item.isStackable && item.count > 1)
                 item.count--;
             else
             {
@@ -302,14 +302,14 @@ namespace Player
             }
 
             var item = collision.GetComponent<GroundItem>();
-            // The callback destroys the pickup after instant use; the following line destroys it
-            // anyway, even if the bag was full.
-            HandleItemPickup(item.itemDetails, item.dropCount, () => Destroy(collision.gameObject));
-            Destroy(collision.gameObject);
+            // The callback destroys the pickup after instant use; a pickup the bag took is
+            // destroyed too, and one it rejected stays on the ground.
+            if (HandleItemPickup(item.itemDetails, item.dropCount, () => Destroy(collision.gameObject)))
+                Destroy(collision.gameObject);
         }
 
         // add to inventory
-        public void HandleItemPickup(ItemDetails item, int dropCount = 1, Action onInstantUse = null)
+        public bool HandleItemPickup(ItemDetails item, int dropCount = 1, Action onInstantUse = null)
         {
             // An instant-use item is consumed straight away and never takes a slot.
             var existingItemAt = FindStackableItemIndex(item.name);
@@ -317,11 +317,11 @@ namespace Player
             {
                 item.UseInstant(gameObject, dropCount);
                 onInstantUse?.Invoke();
-                return;
+                return true;
             }
 
             if (IsInventoryFull())
-                return;
+                return false;
             if (existingItemAt != -1)
             {
                 items[existingItemAt].count += dropCount;
@@ -332,7 +332,7 @@ namespace Player
                 // if we have the item already don't add it.
                 var alreadyHasIndex = items.FindIndex(details => details != null && details.name == item.name);
                 if (alreadyHasIndex != -1)
-                    return;
+                    return false;
                 // Add item in empty slot
                 var emptySlot = FindEmptySlot();
                 if (emptySlot != -1)
@@ -345,14 +345,18 @@ namespace Player
                         OnItemSelected(emptySlot);
                     }
                 }
-                else
+                else if (items.Count < maxItems)
                 {
                     // Appends when the list is shorter than the nine UI slots and has no null
                     // gaps.
                     items.Add(item);
                     UpdateItem(items.Count - 1);
                 }
+                else
+                    return false;
             }
+
+            return true;
         }
     }
 }
