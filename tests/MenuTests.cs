@@ -5,6 +5,7 @@ using Inventory;
 using Menu;
 using Player;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MenuTests : GameTest
@@ -110,6 +111,19 @@ public class MenuTests : GameTest
         Assert.Single(Engine.All<PlayerLevelUpUI>());
         Assert.Single(Engine.All<LoadPrefabs>());
         Assert.Equal(1, Engine.All<Transform>().Count(t => t.name == "Item-Manager"));
+    }
+
+    [Fact]
+    public void ASecondPlayerSceneLeavesTheFirstPlayerInCharge()
+    {
+        Play();
+        SceneManager.LoadSceneAsync("Game", LoadSceneMode.Additive);
+        Input("wait 3");
+        Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception"));
+        Assert.Single(Engine.All<PlayerInventory>());
+        var stats = PlayerStats.Instance;
+        Assert.All(stats.OnXpGained.GetInvocationList().Concat(stats.OnLevelUp.GetInvocationList()),
+            handler => Assert.True((Object) handler.Target != null));
     }
 
     [Fact]

@@ -40,14 +40,14 @@ namespace Player
         /// </summary>
         public void OnEnable()
         {
-            _inputActions.Player.UseItem.Enable();
-            _inputActions.Player.SecondaryUse.Enable();
+            _inputActions?.Player.UseItem.Enable();
+            _inputActions?.Player.SecondaryUse.Enable();
         }
 
         public void OnDisable()
         {
-            _inputActions.Player.UseItem.Disable();
-            _inputActions.Player.SecondaryUse.Disable();
+            _inputActions?.Player.UseItem.Disable();
+            _inputActions?.Player.SecondaryUse.Disable();
         }
 
         /// <summary>

@@ -40,14 +40,19 @@ namespace Player
 
         private void Start()
         {
-            PlayerStats.Instance.OnLevelUp += _ => ShowLevelUpButtons();
+            PlayerStats.Instance.OnLevelUp += ShowLevelUpButtons;
+        }
+
+        private void OnDestroy()
+        {
+            PlayerStats.Instance.OnLevelUp -= ShowLevelUpButtons;
         }
 
         /// <summary>
         /// Runs on every level-up: disables item input, pauses time, and builds one button per
         /// random stat and item pick.
         /// </summary>
-        private void ShowLevelUpButtons()
+        private void ShowLevelUpButtons(long level)
         {
             // Item input stays off until a button is clicked, which re-enables it before applying
             // the choice.

@@ -45,7 +45,13 @@ namespace Player
             _health.OnDamage += OnDamage;
             _health.OnHeal += OnHeal;
             PlayerStats.Instance.OnXpGained += UpdateXpBar;
-            PlayerStats.Instance.OnLevelUp += _ => ResetXpBar();
+            PlayerStats.Instance.OnLevelUp += ResetXpBar;
+        }
+
+        private void OnDestroy()
+        {
+            PlayerStats.Instance.OnXpGained -= UpdateXpBar;
+            PlayerStats.Instance.OnLevelUp -= ResetXpBar;
         }
 
         private Slider CreateSlider(Color color, float defaultValue, float maxValue)
@@ -82,7 +88,7 @@ namespace Player
         /// <summary>
         /// Runs after DoLevelUp has set the new threshold, so maxValue picks up the new value.
         /// </summary>
-        private void ResetXpBar()
+        private void ResetXpBar(long level)
         {
             _xpBar.value = 0;
             _xpBar.maxValue = PlayerStats.Instance.xpToLevel;
