@@ -81,6 +81,9 @@ public class MenuTests : GameTest
         health.TakeDamage(10);
         Assert.Equal(1, Bloods(Vector3.zero));
         Assert.Equal(10, noise.m_AmplitudeGain);
+        PlayerCam.Instance.ShakeCamera(10, 0.1f);
+        Input("wait 300");
+        Assert.InRange(noise.m_AmplitudeGain, 0, 0.1f);
         Input("wait 1");
         Assert.Null(GameObject.Find("GameOverScreen"));
         health.TakeDamage(90);

@@ -45,10 +45,12 @@ namespace Player
             if (_shakeTimer <= 0)
                 return;
 
-            _shakeTimer -= Time.deltaTime;
+            // Without abrupt stop the timer waits while any amplitude is left, so the shake eases
+            // out instead of stopping part way.
+            if (_stopAbruptly || _noise.m_AmplitudeGain == 0)
+                _shakeTimer -= Time.deltaTime;
 
-            // Amplitude eases toward zero each frame; without abrupt stop some shake can remain
-            // after the timer ends.
+            // Amplitude eases toward zero each frame.
             _noise.m_AmplitudeGain = Mathf.Lerp(_noise.m_AmplitudeGain, 0, Time.deltaTime);
 
             // Abrupt mode snaps amplitude to zero the frame the timer runs out.
