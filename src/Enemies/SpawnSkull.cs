@@ -61,7 +61,7 @@ namespace Enemies
 		private void CheckForNulls()
 		{
 			_nextNullCheck = Time.time + nullCheckDelay;
-			for(var i = 0; i < _items.Count; i++)
+			for(var i = _items.Count - 1; i >= 0; i--)
 			{
 				// Unity's overloaded == reports destroyed objects as null.
 				if (_items[i] == null)
