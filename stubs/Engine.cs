@@ -21,25 +21,26 @@ namespace UnityEngine
 
         private class MainThreadContext : SynchronizationContext
         {
-            internal readonly List<(SendOrPostCallback callback, object state)> queue = new();
+            internal readonly List<(SendOrPostCallback callback, object state, int frame)> queue = new();
 
             public override void Post(SendOrPostCallback d, object state)
             {
-                lock (queue) queue.Add((d, state));
+                lock (queue) queue.Add((d, state, frame));
             }
 
             public override void Send(SendOrPostCallback d, object state) => d(state);
 
+            /// <summary>Runs what was posted before this frame, so a continuation resumes next frame.</summary>
             internal void Pump()
             {
-                List<(SendOrPostCallback callback, object state)> items;
+                List<(SendOrPostCallback callback, object state, int frame)> items;
                 lock (queue)
                 {
-                    items = queue.ToList();
-                    queue.Clear();
+                    items = queue.Where(item => item.frame < frame).ToList();
+                    queue.RemoveAll(item => item.frame < frame);
                 }
 
-                foreach (var (callback, state) in items)
+                foreach (var (callback, state, _) in items)
                     Guard(() => callback(state));
             }
         }
