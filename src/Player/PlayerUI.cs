@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -38,7 +37,7 @@ namespace Player
             if (_bars == null) return;
 
             _healthBar = CreateSlider(healthColor, _health.currentHealth, _health.maxHealth);
-            _xpBar = CreateSlider(xpColor, 0, Convert.ToSingle(PlayerStats.Instance.xpToLevel));
+            _xpBar = CreateSlider(xpColor, 0, PlayerStats.Instance.xpToLevel);
 
             _xpBar.maxValue = PlayerStats.Instance.xpToLevel;
 
