@@ -61,11 +61,11 @@ namespace Items
 
                     obj.GetComponent<Rigidbody2D>().AddTorque(10f, ForceMode2D.Impulse);
                     
-                    var ss = obj.GetComponent<Projectile>();
-                    ss.player = player;
-                    ss.damage = dmg;
-                    ss.force = 1f;
-                    ss.direction = mov.GetVectorFromLookingDirection();
+                    var proj = obj.GetComponent<Projectile>();
+                    proj.player = player;
+                    proj.damage = dmg;
+                    proj.force = 1f;
+                    proj.direction = mov.GetVectorFromLookingDirection();
                 }
 
                 // Reset only after a throw, so calls during cooldown do not extend the wait.
